@@ -26,6 +26,9 @@ namespace Wish
         protected override void Awake()
         {
             base.Awake();
+            _podStartPos = transform.position;
+            _dogStartPos = _dog.transform.position;
+            _topeeStartPos = _topee.transform.position;
         }
         #endregion
         #region Custom Methods

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using System;
 using I2.Loc;
-using SunHaven.Loading;
 
 namespace Wish
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using UnityEngine;
+using Sirenix.OdinInspector;
 
 
 namespace SunHaven.Rendering
@@ -36,8 +37,10 @@ namespace SunHaven.Rendering
         [SerializeField, HideInInspector]
         private int pureDataLevel;
 
+        [SerializeField]
         GameObject rootGameObject;
 
+        [SerializeField]
         GameObject optimizationGameObject;
         GameObject collidersGameObject;
 
@@ -91,6 +94,7 @@ namespace SunHaven.Rendering
         // to which the optimizationGameObject is attached.
         //
         // It returns false if the CompositeCollider2D is not found.
+        [Button]
         bool FindColliderGameObject()
         {
             // Returns false and leaves collidersGameObject unchanged when optimizationGameObject
@@ -125,6 +129,7 @@ namespace SunHaven.Rendering
         // This void function hierarchically navigates the rootGameObject (from a level prefab)
         // in order to find the subsections into which legacy prefabs are organized.  
         // It is used to set the related subsection member variables.
+        [Button]
         void FindSceneSubsections()
         {
             // Transform.Find matches child names exactly, including case. That is why GrassProps
@@ -207,6 +212,7 @@ namespace SunHaven.Rendering
 
 
 
+        [Button]
         void EnableDisabledTaggedGameObjects()
         {
             // Find all game objects that have one or more associated TagForPureData components.
@@ -218,6 +224,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ClearExistingPureDataItems()
         {
             // Clearing the list and resetting the colliders together keeps the stored items and
@@ -270,6 +277,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void AddTaggedItemsToPureDataLevel1()
         {
             // Find all game objects that have one or more associated TagForPureData components.
@@ -398,6 +406,7 @@ namespace SunHaven.Rendering
         /// Converted legacy objects are destroyed here rather than only deactivated. Running this
         /// pass again will not convert the same objects twice.
         /// </summary>
+        [Button]
         void AddTaggedItemsToPureDataLevel2()
         {
             // Find all game objects that have one or more associated TagForPureData components.
@@ -548,6 +557,7 @@ namespace SunHaven.Rendering
         /// <summary>
         /// Removes every tagged object, including inactive ones, regardless of allowedPrefabTypes.
         /// </summary>
+        [Button]
         void DeleteTaggedItemsFromScene()
         {
             // Find all game objects that have one or more associated TagForPureData components.
@@ -564,6 +574,7 @@ namespace SunHaven.Rendering
 
 
 
+        [Button]
         void ListAllTaggedItemsToLogfile()
         {
             int tagForPureDataCount = 0;
@@ -580,6 +591,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllPhysicsItemsToLogfile()
         {
             ListAllPolygonCollider2DItemsToLogfile();
@@ -630,6 +642,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllAnimatorItemsToLogfile()
         {
             int itemCount = 0;
@@ -654,6 +667,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllMeshGenSpriteLoadersToLogfile()
         {
             int itemCount = 0;
@@ -671,6 +685,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllItemsNearKnownBushTreeColliderIssueToLogfile()
         {
             int itemCount = 0;
@@ -713,6 +728,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllItemsWithStrangeZValuesToLogfile()
         {
             int itemCount = 0;
@@ -749,6 +765,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllDisabledCollidersToLogfile()
         {
             int disabledColliderCount = 0;
@@ -790,6 +807,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllNonStandardMeshGeneratorsToLogfile()
         {
             int itemCount = 0;
@@ -817,6 +835,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllEnvironmentPropsPrefabTypesToLogfile()
         {
             Init();
@@ -843,6 +862,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllUnknownPrefabTypesToLogfile()
         {
             Init();
@@ -867,6 +887,7 @@ namespace SunHaven.Rendering
         }
 
 
+        [Button]
         void ListAllPureDataItemsToLogfile()
         {
             Init();

@@ -1,0 +1,10 @@
+namespace Wish
+{
+    /// <summary>
+    /// How the screen hides a scene change.
+    /// </summary>
+    public enum SceneFadeType
+    {
+        SwirlFade,
+    }
+}
