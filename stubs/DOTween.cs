@@ -144,10 +144,16 @@ namespace DG.Tweening
             });
         }
 
+        public static Tween DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration) =>
+            MoveBy(target, byValue, duration, offset => target.position += offset);
+
+        public static Tween DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration) =>
+            MoveBy(target, byValue, duration, offset => target.localPosition += offset);
+
         /// <summary>
         /// Adds only its own change each frame, so blendable moves running together add up.
         /// </summary>
-        public static Tween DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration)
+        static Tween MoveBy(Transform target, Vector3 byValue, float duration, Action<Vector3> move)
         {
             Vector3 applied = Vector3.zero;
             return DOTween.Play(new Tween
@@ -156,22 +162,7 @@ namespace DG.Tweening
                 duration = duration,
                 apply = p =>
                 {
-                    target.position += byValue * p - applied;
-                    applied = byValue * p;
-                }
-            });
-        }
-
-        public static Tween DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
-        {
-            Vector3 applied = Vector3.zero;
-            return DOTween.Play(new Tween
-            {
-                target = target,
-                duration = duration,
-                apply = p =>
-                {
-                    target.localPosition += byValue * p - applied;
+                    move(byValue * p - applied);
                     applied = byValue * p;
                 }
             });

@@ -18,7 +18,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.timeAsDouble += deltaTime;
-            Time.frameCount++;
             Graphics.drawCalls.Clear();
             foreach (MonoBehaviour behaviour in Behaviours())
             {
@@ -82,7 +81,6 @@ namespace UnityEngine
             Graphics.ClearRandomWriteTargets();
             Time.timeAsDouble = 0;
             Time.deltaTime = 0;
-            Time.frameCount = 0;
             Random.InitState(0);
         }
 
@@ -160,6 +158,5 @@ namespace UnityEngine
         public static double timeAsDouble { get; internal set; }
         public static float time => (float)timeAsDouble;
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 }

@@ -8,10 +8,8 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
-        Exception,
     }
 
     /// <summary>
@@ -55,7 +53,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public string text { get; set; } = "";
     }
 
     public class Texture : Object

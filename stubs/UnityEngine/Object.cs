@@ -30,8 +30,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString() => name + " (" + GetType().FullName + ")";
-
         /// <summary>
         /// Destroys the object at the end of the current frame.
         /// </summary>
@@ -63,7 +61,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -302,8 +299,6 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 

@@ -98,11 +98,9 @@ namespace UnityEngine
         public ComputeBuffer(int count, int stride, ComputeBufferType type)
         {
             this.count = count;
-            this.stride = stride;
         }
 
         public int count { get; }
-        public int stride { get; }
         public bool released { get; private set; }
 
         public void SetData(Array source) => SetData(source, 0, 0, source.Length);
