@@ -74,7 +74,6 @@ namespace UnityEngine
             {
                 DestroyNow(gameObject);
             }
-            objects.Clear();
             pendingDestroy.Clear();
             DG.Tweening.DOTween.KillAll();
             Graphics.drawCalls.Clear();
@@ -138,7 +137,7 @@ namespace UnityEngine
         {
             if (component is MonoBehaviour behaviour)
             {
-                behaviour.coroutines.Clear();
+                behaviour.StopAllCoroutines();
                 if (behaviour.running)
                 {
                     behaviour.running = false;

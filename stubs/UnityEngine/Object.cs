@@ -185,7 +185,7 @@ namespace UnityEngine
             }
             if (!gameObject.activeInHierarchy)
             {
-                coroutines.Clear();
+                StopAllCoroutines();
             }
         }
 
