@@ -66,8 +66,7 @@ namespace Wish
                     }
                     else
                     {
-                        // In the still-broken branch interacting is never set to true, so choosing
-                        // "See ya!" calls EndInteract, which then does nothing.
+                        interacting = true;
                         DialogueController.Instance.SetDefaultBox(dialogueName);
                         DialogueController.Instance.PushDialogue(new DialogueNode
                         {
