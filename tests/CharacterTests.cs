@@ -92,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DonovanShowsHisBustAndPausesThePlayer()
+        public void DonovanShowsHisLinesAndPausesThePlayerUntilTheBoxCloses()
         {
             Donovan donovan = Add<Donovan>("Donovan");
             Load("Town10");
@@ -100,6 +100,9 @@ namespace Tests
             Assert.False(player.Paused);
             donovan.Interact(0);
             Assert.Equal(("Donovan", "Donovan", true), (Dialogue.BustName, Dialogue.Speaker, player.Paused));
+            Assert.Equal(new[] { "Nothing like a nice bone to hit the spot, this is exactly what I need! Thanks, I'll remember this." }, Dialogue.CurrentNode.dialogueText);
+            Dialogue.CancelDialogue();
+            Assert.False(player.Paused);
         }
 
         [Fact]
@@ -186,10 +189,11 @@ namespace Tests
             Assert.False(wheel);
         }
 
-        SunHavenTaxi Taxi(out Animator fixedCart)
+        SunHavenTaxi Taxi(out Animator fixedCart, out Animator brokenCart)
         {
             fixedCart = Add<Animator>("FixedCart");
-            return Add<SunHavenTaxi>("Taxi", ("taxiFare", 50), ("brokenAnim", Add<Animator>("BrokenCart")), ("fixedAnim", fixedCart),
+            brokenCart = Add<Animator>("BrokenCart");
+            return Add<SunHavenTaxi>("Taxi", ("taxiFare", 50), ("brokenAnim", brokenCart), ("fixedAnim", fixedCart),
                 ("brokenCutscene1", Add<CliveBrokenTaxi1Cutscene>("Cutscene1")), ("brokenCutscene2", Add<CliveBrokenTaxi2Cutscene>("Cutscene2")),
                 ("brokenCutscene3", Add<CliveBrokenTaxi3Cutscene>("Cutscene3")));
         }
@@ -197,13 +201,16 @@ namespace Tests
         [Fact]
         public void BrokenTaxiPlaysItsCutscenesInOrderAsTheyAreAllowed()
         {
-            SunHavenTaxi taxi = Taxi(out _);
+            SunHavenTaxi taxi = Taxi(out Animator fixedCart, out Animator brokenCart);
             Load("Town10");
             string Talk()
             {
                 taxi.Interact(0);
                 string line = Line;
-                Dialogue.CancelDialogue();
+                if (line != null)
+                {
+                    Dialogue.SelectResponse(1);
+                }
                 return line;
             }
             bool Played(int cutscene) => save.GetProgressBoolCharacter("CliveBrokenTaxi" + cutscene + "Cutscene");
@@ -220,13 +227,13 @@ namespace Tests
             taxi.Interact(0);
             Assert.Equal(("Clive", broken, "See ya!"), (Dialogue.Speaker, Line, Response(1)));
             Dialogue.SelectResponse(1);
-            Assert.Null(Dialogue.CurrentNode);
+            Assert.Equal((null, "SHTaxi_IdleWest", "SHTaxi_IdleWest"), (Dialogue.CurrentNode, fixedCart.playedState, brokenCart.playedState));
         }
 
         [Fact]
         public void FixedTaxiChargesTheFareAndDrivesToTheOtherEnd()
         {
-            SunHavenTaxi taxi = Taxi(out Animator cart);
+            SunHavenTaxi taxi = Taxi(out Animator cart, out _);
             save.SetProgressBoolCharacter("WildernessTaxi", true);
             GameSave.Coins = 70;
             Load("Town10");
@@ -241,7 +248,7 @@ namespace Tests
             Assert.Equal(("WildernessTaxi", new Vector3(101.707f, 123.4622f, 0)), (ScenePortalManager.ActiveSceneName, player.transform.position));
 
             GameSave.Coins = 50;
-            SunHavenTaxi wildernessTaxi = Taxi(out _);
+            SunHavenTaxi wildernessTaxi = Taxi(out _, out _);
             wildernessTaxi.Interact(0);
             Assert.StartsWith("You headin' into", Line);
             Dialogue.SelectResponse(1);
@@ -252,7 +259,7 @@ namespace Tests
         [Fact]
         public void TaxiRefusesARideShortOfCoinsAndTurnsWestWhenTheTalkEnds()
         {
-            SunHavenTaxi taxi = Taxi(out Animator cart);
+            SunHavenTaxi taxi = Taxi(out Animator cart, out _);
             save.SetProgressBoolCharacter("WildernessTaxi", true);
             GameSave.Coins = 49;
             Load("Town10");

@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using I2.Loc;
 using UnityEngine;
@@ -39,18 +40,28 @@ namespace Wish
             // Sets the bust visuals under the object's name before talking.
             DialogueController.Instance.SetDialogueBustVisuals(null, name, true, false, false, false, true);
             Talk(_currentDialogueKey, false);
-            // Pauses the player after Talk, which here only cancels dialogue when asked.
+            // Pauses the player until the box that Talk opened closes.
             Player.Instance.Pause();
         }
 
         /// <summary>
-        /// Called from Interact with false, so open dialogue is left in place; the key argument is
-        /// not used here.
+        /// Called from Interact with false, so open dialogue is left in place; shows the key's lines
+        /// and responses, and ends the player's pause when the box closes.
         /// </summary>
         public static void Talk(string key, bool cancelDialogue = true)
         {
             if (cancelDialogue)
                 DialogueController.Instance.CancelDialogue();
+            var entry = _dialogueTree[key];
+            DialogueController.Instance.PushDialogue(new DialogueNode
+            {
+                dialogueText = entry.dialogueText,
+                responses = entry.responses?.Select((response, index) => (response, index)).ToDictionary(r => r.index + 1, r => new Response
+                {
+                    action = () => r.response.action(null),
+                    responseText = () => r.response.text
+                })
+            }, Player.Instance.Unpause);
         }
     }
 }

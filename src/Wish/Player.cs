@@ -40,6 +40,11 @@ namespace Wish
             Paused = true;
         }
 
+        public void Unpause()
+        {
+            Paused = false;
+        }
+
         /// <summary>
         /// A negative amount takes the coins away.
         /// </summary>
