@@ -285,11 +285,13 @@ namespace Tests
             AI dog = Add<AI>("Dog"), topee = Add<AI>("Topee");
             Animator topeeAnimator = topee.gameObject.AddComponent<Animator>();
             Pod pod = Add<Pod>("Pod", ("_paths", path), ("_podAndDog", podAndDog), ("_podAndDogAnimation", new AnimationClip { length = 6.2f }), ("_dog", dog), ("_topee", topee));
+            dog.transform.position = new Vector3(1, 1, 0);
             Load("Town10");
             pod.transform.position = new Vector3(7, 7, 0);
+            dog.transform.position = new Vector3(7, 7, 0);
 
             Inspector.Press(pod, "ChaseDog");
-            Assert.Equal((Vector3.zero, false), (pod.transform.position, podAndDog.activeSelf));
+            Assert.Equal((Vector3.zero, new Vector3(1, 1, 0), false), (pod.transform.position, dog.transform.position, podAndDog.activeSelf));
             Engine.Run(4.2f);
             Assert.Equal((false, true), (pod.gameObject.activeSelf, podAndDog.activeSelf));
             Engine.Run(1.3f);

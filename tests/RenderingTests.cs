@@ -70,7 +70,7 @@ namespace Tests
                 manager.AddItem(grass, Vector3.zero, Vector3.one);
             }
             manager.AddItem(rock, Vector3.zero, Vector3.one);
-            for (int i = 0; i < 400; i++)
+            for (int i = 0; i < 397; i++)
             {
                 manager.AddItem(flowers, Vector3.zero, Vector3.one);
             }
@@ -82,10 +82,11 @@ namespace Tests
             Engine.Step(0.1f);
             ComputeBuffer grown = Graphics.randomWriteTargets[1];
             Assert.True(first.released);
-            Assert.Equal(1021, grown.count);
+            // 998 plants from ID 3 would end past slot 999.
+            Assert.Equal(1018, grown.count);
             Assert.Same(grown, grass.material.GetBuffer("_PlantProperties"));
             Assert.Same(grown, flowers.material.GetBuffer("_PlantProperties"));
-            Assert.Equal(new[] { 600, 1, 401 }, Graphics.drawCalls.Select(d => d.instanceCount));
+            Assert.Equal(new[] { 600, 1, 398 }, Graphics.drawCalls.Select(d => d.instanceCount));
         }
 
         [Fact]
@@ -111,6 +112,20 @@ namespace Tests
             Assert.True(plants.released && matrices.released);
             Assert.Empty(Graphics.randomWriteTargets);
             Assert.Equal(0, grass.material.GetFloat("_startPlantID"));
+        }
+
+        [Fact]
+        public void AnInstancerDrawsTheIndicesOfItsOwnSubmesh()
+        {
+            Mesh mesh = new Mesh();
+            mesh.SetTriangles(new int[6], 0);
+            mesh.SetTriangles(new int[3], 1);
+            Material material = new Material(Shader.Find("Rock"));
+            SceneLevelInstancer instancer = new SceneLevelInstancer(mesh, material, 1, 0, UnityEngine.Rendering.ShadowCastingMode.On, true);
+            instancer.BeginFrame(1, true);
+            instancer.DrawItem(new Vector3(5, 6, 0), Vector3.one);
+            instancer.EndFrame(true);
+            Assert.Equal((3, 6), (Graphics.drawCalls[0].indexCount, Graphics.drawCalls[0].startIndex));
         }
 
         [Fact]
@@ -170,9 +185,16 @@ namespace Tests
             mesh.transform.localPosition = new Vector3(0, 0.5f, 0);
             mesh.transform.localScale = new Vector3(0.5f, 0.5f, 1);
             GameObject stone = Tagged("Stone", rock, new Vector3(1, 1, 0));
-            stone.AddComponent<PolygonCollider2D>().points = new[] { Vector2.zero, Vector2.one, Vector2.right };
+            PolygonCollider2D outline = stone.AddComponent<PolygonCollider2D>();
+            outline.pathCount = 2;
+            outline.points = new[] { Vector2.zero, Vector2.one, Vector2.right };
+            outline.SetPath(1, new[] { Vector2.right, Vector2.one });
             stone.SetActive(false);
-            Tagged("Bush", tree, new Vector3(2, 2, 0)).AddComponent<BoxCollider2D>().isTrigger = true;
+            GameObject bush = Tagged("Bush", tree, new Vector3(2, 2, 0));
+            bush.transform.localScale = new Vector3(2, 2, 1);
+            bush.AddComponent<BoxCollider2D>().isTrigger = true;
+            // A renderer on the tagged object itself adds no offset or factor of its own.
+            bush.AddComponent<MeshRenderer>();
             scene.SetActive(true);
 
             Assert.Equal(true, Inspector.Press(loader, "FindColliderGameObject"));
@@ -182,12 +204,13 @@ namespace Tests
 
             Assert.False(old);
             Assert.Contains("Resetting PureData Colliders.", logs);
-            Assert.Equal(new[] { ("Tree", new Vector3(10, 5.5f, 0), Vector3.one), ("Rock", new Vector3(1, 1, 0), Vector3.one), ("Tree", new Vector3(2, 2, 0), Vector3.one) },
+            Assert.Equal(new[] { ("Tree", new Vector3(10, 5.5f, 0), Vector3.one), ("Rock", new Vector3(1, 1, 0), Vector3.one), ("Tree", new Vector3(2, 2, 0), new Vector3(2, 2, 1)) },
                 loader.allPureDataSceneItems.Select(i => (i.prefabType.name, i.position, i.scale)));
             Assert.Equal((RigidbodyType2D.Static, 2), (Composite.GetComponent<Rigidbody2D>().bodyType, Composite.pathCount));
             BoxCollider2D box = Composite.GetComponentInChildren<BoxCollider2D>();
             Assert.Equal((new Vector3(10, 5, 0), new Vector3(2, 2, 1), new Vector2(3, 1), true), (box.transform.position, box.transform.localScale, box.size, box.usedByComposite));
-            Assert.Equal(3, Composite.GetComponentInChildren<PolygonCollider2D>().points.Length);
+            PolygonCollider2D copy = Composite.GetComponentInChildren<PolygonCollider2D>();
+            Assert.Equal((3, 2), (copy.points.Length, copy.GetPath(1).Length));
             Assert.False(oak.activeSelf);
             Assert.True(oak && stone);
         }

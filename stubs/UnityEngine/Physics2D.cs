@@ -1,5 +1,6 @@
 // Stand-in for the game engine's (UnityEngine's) physics colliders and bodies, held as data: no
 // simulation runs.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -38,8 +39,31 @@ namespace UnityEngine
 
     public class PolygonCollider2D : Collider2D
     {
-        public int pathCount { get; set; } = 1;
-        public Vector2[] points { get; set; } = new Vector2[0];
+        readonly List<Vector2[]> paths = new List<Vector2[]> { new Vector2[0] };
+
+        /// <summary>
+        /// Setting the count adds empty paths or drops the last ones.
+        /// </summary>
+        public int pathCount
+        {
+            get => paths.Count;
+            set
+            {
+                while (paths.Count < value)
+                {
+                    paths.Add(new Vector2[0]);
+                }
+                paths.RemoveRange(value, paths.Count - value);
+            }
+        }
+
+        /// <summary>
+        /// The first path's points.
+        /// </summary>
+        public Vector2[] points { get => paths[0]; set => paths[0] = value; }
+
+        public Vector2[] GetPath(int index) => paths[index];
+        public void SetPath(int index, Vector2[] points) => paths[index] = points;
     }
 
     public class CompositeCollider2D : Collider2D

@@ -2,15 +2,31 @@
 // scripts set and draw, readable back.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Holds each submesh's indices, one after another in the index buffer.
+    /// </summary>
     public class Mesh : Object
     {
-        public int[] triangles { get; set; } = new int[0];
+        readonly List<int[]> submeshes = new List<int[]> { new int[0] };
 
-        public uint GetIndexCount(int submesh) => (uint)triangles.Length;
+        public int[] triangles { set => SetTriangles(value, 0); }
+
+        public void SetTriangles(int[] triangles, int submesh)
+        {
+            while (submeshes.Count <= submesh)
+            {
+                submeshes.Add(new int[0]);
+            }
+            submeshes[submesh] = triangles;
+        }
+
+        public uint GetIndexCount(int submesh) => (uint)submeshes[submesh].Length;
+        public uint GetIndexStart(int submesh) => (uint)submeshes.Take(submesh).Sum(s => s.Length);
     }
 
     public class Shader : Object
@@ -129,6 +145,8 @@ namespace UnityEngine
             public Mesh mesh;
             public Material material;
             public int instanceCount;
+            public int indexCount;
+            public int startIndex;
         }
 
         /// <summary>
@@ -142,13 +160,14 @@ namespace UnityEngine
         public static void SetRandomWriteTarget(int index, ComputeBuffer uav, bool preserveCounterValue) => randomWriteTargets[index] = uav;
 
         /// <summary>
-        /// Records the draw with the instance count read from the second argument.
+        /// Records the draw with the index count, instance count and start index read from the
+        /// arguments.
         /// </summary>
         public static void DrawMeshInstancedIndirect(Mesh mesh, int submeshIndex, Material material, Bounds bounds, ComputeBuffer bufferWithArgs, int argsOffset, MaterialPropertyBlock properties, ShadowCastingMode castShadows, bool receiveShadows, int layer)
         {
             uint[] args = new uint[5];
             bufferWithArgs.GetData(args);
-            drawCalls.Add(new DrawCall { mesh = mesh, material = material, instanceCount = (int)args[1] });
+            drawCalls.Add(new DrawCall { mesh = mesh, material = material, instanceCount = (int)args[1], indexCount = (int)args[0], startIndex = (int)args[2] });
         }
     }
 

@@ -99,8 +99,8 @@ namespace SunHaven.Rendering
 		{
 
 			// The array is sized to plantArraySize elements while start IDs begin at 3, so the
-			// counter is compared against the size before drawing.
-			if (currentPlantCounter > plantArraySize)
+			// counter plus those 3 slots is compared against the size before drawing.
+			if (currentPlantCounter + 3 > plantArraySize)
 			{
 				ResizeBuffers(currentPlantCounter);
 			}

@@ -292,9 +292,9 @@ namespace SunHaven.Rendering
                 Vector3 meshRendererItemsPosition = Vector3.zero;
                 Vector3 meshRendererItemsScale = Vector3.one;
                 // GetComponentsInChildren also returns a renderer on the tagged object itself, and
-                // it comes first. Only element 0 is used. With no renderer the defaults give a
-                // zero offset and unit scale.
-                if ((meshRendererItems != null) && (meshRendererItems.Length > 0))
+                // it comes first. Only element 0 is used. With no renderer, or one on the tagged
+                // object itself, the defaults give a zero offset and unit scale.
+                if ((meshRendererItems != null) && (meshRendererItems.Length > 0) && (meshRendererItems[0].gameObject != tagForPureData.gameObject))
                 {
                     meshRendererItemsPosition = meshRendererItems[0].transform.localPosition;
                     meshRendererItemsScale = meshRendererItems[0].transform.localScale;
@@ -379,9 +379,13 @@ namespace SunHaven.Rendering
                     destinationPolygonCollider2D.sharedMaterial = polygonCollider2D.sharedMaterial;
                     destinationPolygonCollider2D.autoTiling = polygonCollider2D.autoTiling;
                     // pathCount is copied before points, so the path count is set before the point
-                    // list is assigned.
+                    // list is assigned; points is the first path, and the others follow.
                     destinationPolygonCollider2D.pathCount = polygonCollider2D.pathCount;
                     destinationPolygonCollider2D.points = polygonCollider2D.points;
+                    for (int i = 1; i < polygonCollider2D.pathCount; i++)
+                    {
+                        destinationPolygonCollider2D.SetPath(i, polygonCollider2D.GetPath(i));
+                    }
 
                     if (useDebugInfoInColliderNames)
                     {
@@ -424,7 +428,7 @@ namespace SunHaven.Rendering
 
                     Vector3 meshRendererItemsPosition = Vector3.zero;
                     Vector3 meshRendererItemsScale = Vector3.one;
-                    if ((meshRendererItems != null) && (meshRendererItems.Length > 0))
+                    if ((meshRendererItems != null) && (meshRendererItems.Length > 0) && (meshRendererItems[0].gameObject != tagForPureData.gameObject))
                     {
                         meshRendererItemsPosition = meshRendererItems[0].transform.localPosition;
                         meshRendererItemsScale = meshRendererItems[0].transform.localScale;
@@ -497,6 +501,10 @@ namespace SunHaven.Rendering
                         destinationPolygonCollider2D.autoTiling = polygonCollider2D.autoTiling;
                         destinationPolygonCollider2D.pathCount = polygonCollider2D.pathCount;
                         destinationPolygonCollider2D.points = polygonCollider2D.points;
+                        for (int i = 1; i < polygonCollider2D.pathCount; i++)
+                        {
+                            destinationPolygonCollider2D.SetPath(i, polygonCollider2D.GetPath(i));
+                        }
 
                         if (useDebugInfoInColliderNames)
                         {

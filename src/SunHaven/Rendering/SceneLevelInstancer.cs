@@ -48,7 +48,7 @@ namespace SunHaven.Rendering
         MaterialPropertyBlock materialPropertyBlock;
         /// <summary>
         /// Indirect args: index count per instance, instance count, start index, base vertex, start
-        /// instance. The last three stay 0.
+        /// instance. Index count and start index are the submesh's; the last two stay 0.
         /// </summary>
         uint[] args = new uint[] { 0, 0, 0, 0, 0 };
 
@@ -92,18 +92,19 @@ namespace SunHaven.Rendering
         void InitializeArgsBuffer()
         {
             argsBuffer = new ComputeBuffer(5, 4, ComputeBufferType.IndirectArguments);
-            // Only submesh 0's index count is used here, whatever submeshIndex says.
-            uint num1 = (uint)(itemMesh != null ? (int)itemMesh.GetIndexCount(0) : 0);
+            uint num1 = (uint)(itemMesh != null ? (int)itemMesh.GetIndexCount(submeshIndex) : 0);
             args[0] = num1;
             args[1] = (uint)meshCount;
+            args[2] = itemMesh != null ? itemMesh.GetIndexStart(submeshIndex) : 0;
             argsBuffer.SetData((System.Array)args);
         }
 
         void UpdateArgsBuffer()
         {
-            uint num1 = (uint)(itemMesh != null ? (int)itemMesh.GetIndexCount(0) : 0);
+            uint num1 = (uint)(itemMesh != null ? (int)itemMesh.GetIndexCount(submeshIndex) : 0);
             args[0] = num1;
             args[1] = (uint)meshCount;
+            args[2] = itemMesh != null ? itemMesh.GetIndexStart(submeshIndex) : 0;
             argsBuffer.SetData((System.Array)args);
         }
 
@@ -158,12 +159,14 @@ namespace SunHaven.Rendering
 
         private void ResizeBuffers(int maxToRender)
         {
-            // Growing replaces the array with identity matrices, so any matrices already written
-            // this frame are lost.
+            // Growing replaces the array with identity matrices; the ones already there are copied
+            // over, so an unchanged frame still draws them where they were.
             matrixBuffer.Release();
             matrixSize = maxToRender + matrixSizePadding;
 
+            InstancedItem[] oldInstancedItemArray = InstancedItemArray;
             InitializeInstancedItemArray();
+            System.Array.Copy(oldInstancedItemArray, InstancedItemArray, oldInstancedItemArray.Length);
             InitializeMatrixBuffer();
         }
 
