@@ -44,7 +44,7 @@ namespace Tests
             Assert.Equal(new[] { ("Grass", 2), ("Tree", 1) }, Graphics.drawCalls.Select(d => (d.material.shader.name, d.instanceCount)));
             SceneLevelInstancer.InstancedItem[] instances = new SceneLevelInstancer.InstancedItem[1];
             tree.material.GetBuffer("_InstancedItemProperties").GetData(instances);
-            Matrix4x4 matrix = instances[0].matrx;
+            Matrix4x4 matrix = instances[0].matrix;
             Assert.Equal((new Vector3(5, 6, 7), 2f, 3f), (matrix.GetPosition(), matrix.m00, matrix.m11));
 
             ComputeBuffer plants = Graphics.randomWriteTargets[1];

@@ -11,8 +11,8 @@ namespace ProjectR {
 			objectMaterial = objectRenderer.material;
 			// The integer overload of Random.Range excludes its max, so sway amount and speed are
 			// whole values from 0 to 19.
-			objectMaterial.SetFloat("_SwayAmount", (float)Random.Range(0, 20));
-			objectMaterial.SetFloat("_SwaySpeed", (float)Random.Range(0, 20));
+			objectMaterial.SetFloat("_SwayAmount", Random.Range(0, 20));
+			objectMaterial.SetFloat("_SwaySpeed", Random.Range(0, 20));
 		}
 	}
 }

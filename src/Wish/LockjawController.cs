@@ -111,7 +111,7 @@ namespace Wish
         /// </summary>
         public virtual InteractionInfo InteractionPoint => new InteractionInfo
         {
-            transform = (bool) inspectionPoint ? inspectionPoint.transform : transform,
+            transform = inspectionPoint ? inspectionPoint.transform : transform,
             interactionPoint = transform.position + new Vector3(interactionOffset.x, -0.005f + interactionOffset.y, -0.005f - interactionOffset.y) +
                                new Vector3(0f, 0.35355338f, -0.35355338f), //ignore that
             interactionText = new List<string>

@@ -54,7 +54,7 @@ namespace SunHaven.Rendering
 
         public struct InstancedItem
         {
-            public Matrix4x4 matrx;
+            public Matrix4x4 matrix;
         }
         //constructor
         public SceneLevelInstancer(Mesh selectedMesh, Material selectedMaterial, int selectedSubmeshIndex, int selectedLayer, ShadowCastingMode selectedShadowCastingMode, bool selectedReceiveShadows)
@@ -85,27 +85,25 @@ namespace SunHaven.Rendering
             for (int i = 0; i < matrixSize; i += 1)
             {
                 InstancedItemArray[i] = new InstancedItem();
-                InstancedItemArray[i].matrx.SetTRS(Vector3.zero, Quaternion.identity, Vector3.one);
+                InstancedItemArray[i].matrix.SetTRS(Vector3.zero, Quaternion.identity, Vector3.one);
             }
         }
 
         void InitializeArgsBuffer()
         {
             argsBuffer = new ComputeBuffer(5, 4, ComputeBufferType.IndirectArguments);
-            uint num1 = (uint)(itemMesh != null ? (int)itemMesh.GetIndexCount(submeshIndex) : 0);
-            args[0] = num1;
+            args[0] = itemMesh != null ? itemMesh.GetIndexCount(submeshIndex) : 0;
             args[1] = (uint)meshCount;
             args[2] = itemMesh != null ? itemMesh.GetIndexStart(submeshIndex) : 0;
-            argsBuffer.SetData((System.Array)args);
+            argsBuffer.SetData(args);
         }
 
         void UpdateArgsBuffer()
         {
-            uint num1 = (uint)(itemMesh != null ? (int)itemMesh.GetIndexCount(submeshIndex) : 0);
-            args[0] = num1;
+            args[0] = itemMesh != null ? itemMesh.GetIndexCount(submeshIndex) : 0;
             args[1] = (uint)meshCount;
             args[2] = itemMesh != null ? itemMesh.GetIndexStart(submeshIndex) : 0;
-            argsBuffer.SetData((System.Array)args);
+            argsBuffer.SetData(args);
         }
 
         void InitializeMatrixBuffer()
@@ -174,7 +172,7 @@ namespace SunHaven.Rendering
         {
             // There is no bounds check: more DrawItem calls than the maxToRender given to
             // BeginFrame overflow the array.
-            InstancedItemArray[meshCount].matrx.SetTRS(position, Quaternion.identity, scale);
+            InstancedItemArray[meshCount].matrix.SetTRS(position, Quaternion.identity, scale);
             meshCount++;
 
             atLeastOneUnit = true;
