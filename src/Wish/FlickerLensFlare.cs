@@ -26,13 +26,13 @@ namespace Wish
             {
                 // Alpha drops to a random 0.7 to 0.8 over 0.5 to 0.6 seconds, then returns to full
                 // over 0.5 seconds.
-                float fadeInDuration = Random.Range(0.7f, 0.8f);
+                float fadeAlpha = Random.Range(0.7f, 0.8f);
                 float fadeOutDuration = Random.Range(0.5f, 0.6f);
 
                 for (int i = 0; i < LensFlares.Length; i++)
                 {
                     //Fade out
-                    LensFlares[i].DOFade(fadeInDuration, fadeOutDuration);
+                    LensFlares[i].DOFade(fadeAlpha, fadeOutDuration);
                 }
                 // A hold shorter than the fade starts the next tween while the last still runs;
                 // the default duration of 0.5 seconds is shorter than the 0.5 to 0.6 second fade.

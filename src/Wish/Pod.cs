@@ -87,12 +87,11 @@ namespace Wish
             var pathsCopy = _paths.Clone().ToList();
 
             //Extend the new path down a little
-            PathDescription temp;
             // Copies point 1 and moves it 1 unit down as a new last stop. Point 4 moves 1 unit
             // right before the first point is removed, so the shifted point ends up at index 3.
-            temp = (PathDescription)pathsCopy[1].Clone(); 
-            temp.location += new Vector2(0f, -1f);
-            pathsCopy.Add(temp);
+            PathDescription lastStop = (PathDescription)pathsCopy[1].Clone();
+            lastStop.location += new Vector2(0f, -1f);
+            pathsCopy.Add(lastStop);
             pathsCopy[4].location += new Vector2(1f, 0f);
             pathsCopy.RemoveAt(0);
 
