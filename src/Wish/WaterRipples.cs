@@ -12,7 +12,7 @@ namespace Wish
         {
             if (Player.Instance)
             {
-                transform.position = Player.Instance.Graphics.position + new Vector3(0, 1, 0);
+                transform.position = Player.Instance.Graphics.position + Vector3.up;
             }
         }
     }
